@@ -251,6 +251,7 @@ public class Menu : MonoBehaviour
                 MenuShow (action);
                 break;
             case "FriendInvite":
+                gameControl.UpdateCharacterRewardIcon ();
                 MenuShow ("FriendCoins");
                 break;
             case "FriendCoins":
