@@ -57,6 +57,12 @@ public class InventoryTests : Play
 		Assert.Equal ("unlocked", PlayerPrefs.GetString ("status_" + given.id));
 		Assert.Contains ("icon " + given.id + ": unlocked (selected)", said);
 		Assert.Contains ("StarBurst\n  Flash", said);
+		float diver = 0f, turbo = 0f;
+		foreach (Transform icon in Host.inventory.iconParent) {
+			if (icon.name == "diver") diver = icon.eulerAngles.y;
+			if (icon.name == given.id) turbo = icon.eulerAngles.y;
+		}
+		Assert.True (turbo > diver + 100f);
 		Assert.Equal (6, PlayerPrefs.GetInt ("theme_diver"));
 	}
 

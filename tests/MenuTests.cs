@@ -134,7 +134,8 @@ public class MenuTests : Play
 	public void RewardOnlyWhenDue ()
 	{
 		Assert.Contains ("[Game, RewardCoins] state: title\n  Coins: 50", Do ("Reward"));
-		Assert.Contains ("[Game, Main] state: title\n  Coins: 50", Do ("Main", "Reward"));
+		Do ("Main");
+		Assert.Contains ("[Game, Main] state: title\n  Coins: 50", Do ("Reward"));
 		Assert.Contains ("[Game, RewardCoins] state: title\n  Coins: 100", Do ("CheatReward", "Reward"));
 	}
 
