@@ -67,7 +67,6 @@ public class GameControl : MonoBehaviour {
 		cheatsOn = PlayerPrefs.GetInt ("cheats", 0) == 1;
 		adsOn = PlayerPrefs.GetInt ("adsOn", 1) == 1;
 		coinDoubler = PlayerPrefs.GetInt ("coinDoubler", 0) == 1;
-		Application.targetFrameRate = batterySaver ? 30 : 60;
 		// The first character is always free.
 		for (int i = 0; i < themes.Length; i++) {
 			themes[i].status = i == 0 ? "unlocked" : PlayerPrefs.GetString ("status_" + themes[i].id, "locked");
@@ -106,7 +105,6 @@ public class GameControl : MonoBehaviour {
 
 	public void BatteryToggle () {
 		batterySaver = !batterySaver;
-		Application.targetFrameRate = batterySaver ? 30 : 60;
 		Save ("battery", batterySaver);
 	}
 
@@ -120,6 +118,7 @@ public class GameControl : MonoBehaviour {
 		soundMark.SetActive (soundOn);
 		tutorialMark.SetActive (tutorialOn);
 		batteryMark.SetActive (batterySaver);
+		Application.targetFrameRate = batterySaver ? 30 : 60;
 		replayMark.SetActive (eReplay.isPrimed);
 		cheatMark.SetActive (cheatsOn);
 	}
@@ -231,7 +230,7 @@ public class GameControl : MonoBehaviour {
 	void Purchased (string product) {
 		if (product == storePrefix + "CoinDoubler") {
 			coinDoubler = true;
-			Save ("coinDoubler", coinDoubler);
+			PlayerPrefs.SetInt ("coinDoubler", 1);
 		}
 		for (int i = 0; i < themes.Length; i++) {
 			if (product == storePrefix + themes[i].storeKitID) {
