@@ -82,9 +82,9 @@ public class Inventory : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
 
 			icons[i] = ic;
 
-			// Ends as the x of the last icon and is the right-hand limit for the elastic pull in
+			// Ends as the last icon's offset and is the right-hand limit for the elastic pull in
 			// Update; it stays zero when there are no themes.
-			maxX = pos.x;
+			maxX = i * iconOffset;
 
 			i++;
 		}
@@ -250,7 +250,7 @@ public class Inventory : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
 				// Nearest slot index. Adding half an offset before flooring rounds to the closest
 				// icon; for example, with iconOffset 2 and x -2.9, i is floor(3.9 / 2) = 1.
 				int i = Mathf.FloorToInt (-(iconParent.localPosition.x - iconOffset * 0.5f) / iconOffset);
-				float newX = iconBasePosition.x - i * iconOffset;
+				float newX = -i * iconOffset;
 
 				iconParent.localPosition = iconParent.localPosition + (new Vector3 (newX, iconParent.localPosition.y, iconParent.localPosition.z) - iconParent.localPosition) * 0.03f * 2f;
 

@@ -7,11 +7,14 @@ public class InventoryTests : Play
 	public void CarouselCentresTheCurrentOneGlidesSnapsAndPullsBack ()
 	{
 		Host.game.themeID = 2;
+		Host.inventory.iconBasePosition = new Vector3 (1f, 0f, 0f);
 		string said = Do ("Inventory");
 		Assert.Contains ("icon diver: unlocked\n  icon shark: locked\n  icon whale: locked (selected)", said);
 		Assert.Contains ("sound: select", said);
 		Assert.Contains ("icon whale: locked\n  icon mermaid: locked (selected)", Do ("drag -100"));
 		Assert.InRange (Host.inventory.iconParent.localPosition.x, -6.1f, -5.9f);
+		Assert.Contains ("icon ghost: locked (selected)", Do ("drag -3000"));
+		Assert.InRange (Host.inventory.iconParent.localPosition.x, -8.1f, -7.9f);
 		Assert.Contains ("icon diver: unlocked (selected)", Do ("drag 3000"));
 		Assert.InRange (Host.inventory.iconParent.localPosition.x, -0.1f, 0.1f);
 		Host.inventory.iconParent.localPosition = new Vector3 (3f, 0f, 0f);
