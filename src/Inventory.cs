@@ -208,9 +208,9 @@ public class Inventory : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
 			// Per-theme count, starting at 1 when none is stored. When it is a multiple of 5 the
 			// press gives the reward instead of playing, and the count moves to the next value so
 			// the reward is given only once per multiple.
-			int count = PlayerPrefs.GetInt ("theme_" + gameControl.themes [selectedID].id, 1);
+			int count = PlayerPrefs.GetInt ("theme_" + theme.id, 1);
 			if (count % 5 == 0) {
-				PlayerPrefs.SetInt ("theme_" + gameControl.themes [selectedID].id, count + 1);
+				PlayerPrefs.SetInt ("theme_" + theme.id, count + 1);
 				gameControl.RewardCharacters ();
 			} else {
 				gameControl.ThemeSwitch (selectedID, true);
@@ -307,7 +307,7 @@ public class Inventory : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
 
 		itemName.text = eTranslate.Translate(theme.title);
 
-        int count = PlayerPrefs.GetInt("theme_" + gameControl.themes[selectedID].id, 1);
+        int count = PlayerPrefs.GetInt("theme_" + theme.id, 1);
 
 		Color fade = itemName.color;
 
@@ -400,7 +400,7 @@ public class Inventory : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
 
         // The character just given as a reward is shown unlocked, with effects, even if its stored
         // status says locked.
-        if (gameControl.themes[selectedID].id == gameControl.rewardTheme) {
+        if (theme.id == gameControl.rewardTheme) {
             starBurst.SetActive(true);
             icons[selectedID].gameObject.SendMessage("Unlock", unlockedTextures, SendMessageOptions.DontRequireReceiver);
             icons[selectedID].gameObject.SendMessage("Turbo", SendMessageOptions.DontRequireReceiver);
